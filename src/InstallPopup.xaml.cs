@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using TourneyManager.Common;
-using SilverlightGoogleAnalytics.Classes;
 using Microsoft.WebAnalytics;
 using SilverlightGoogleAnalytics.Enums;
 

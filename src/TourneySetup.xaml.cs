@@ -1,11 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using System.Net.NetworkInformation;
 using TourneyManager.Common;
-using TourneyManager.Common.Localization;
 
 namespace TourneyManager
 {

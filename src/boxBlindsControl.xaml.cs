@@ -1,10 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using TourneyManager.Blinds;
 using TourneyManager.Common.Tourney;
 using System.ComponentModel;
 using TourneyManager.Common;

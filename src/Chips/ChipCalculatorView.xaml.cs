@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Browser;
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
@@ -66,7 +65,7 @@ namespace TourneyManager.Chips
 
         void cmdCopyToClipboardHtml_Click(object sender, EventArgs e)
         {
-            CopyToCliboard(ClipboardCopyFormat.Html);
+            CopyToCliboard(ClipboardCopyFormat.HTML);
         }
 
         void cmdCopyToClipboardBBCode_Click(object sender, EventArgs e)
@@ -295,7 +294,7 @@ namespace TourneyManager.Chips
 
             switch (clipboardCopyFormat)
             {
-                case ClipboardCopyFormat.Html:
+                case ClipboardCopyFormat.HTML:
                     sb = tournament.ChipSet.GetHtmlOutput(tournament);
                     break;
                 case ClipboardCopyFormat.BBCode:

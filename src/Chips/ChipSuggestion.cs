@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using TourneyManager.Common.Localization;
 
 namespace TourneyManager.Chips
 {

@@ -828,6 +828,7 @@ namespace TourneyManager.Common.Tourney
             // Copies BuyIn after it was set above, so both costs start equal to it.
             RebuyCost = this.BuyIn;
             AddonCost = this.BuyIn;
+            this.NumberOfPlayers = 10;
             // When a chip set exists, NumberOfPlayers must be set first, since
             // TotalTotalValuePerPlayer divides by it.
             RebuyChipsValue = this.chipset == null ? 2000 : this.TotalTotalValuePerPlayer;
