@@ -109,6 +109,7 @@ namespace TourneyManager.Common
 
             // Only with auto close does the hide storyboard run when the scroll finishes.
             // Otherwise the banner stays up after scrolling.
+            mainPage.StoryboardScrollTextAnimation.Completed -= StoryboardScrollTextAnimation_Completed;
             if (closeAutomatically)
                 mainPage.StoryboardScrollTextAnimation.Completed += StoryboardScrollTextAnimation_Completed;
 

@@ -329,6 +329,8 @@ namespace TourneyManager.Timer
             // Right-click and key handlers are attached once per page. The UI reset in between can
             // also run again later on each TournamentInitialized.
             this.MouseRightButtonDown += new MouseButtonEventHandler(MainPage_MouseRightButtonDown);
+            Application.Current.Host.Content.FullScreenChanged += (s, e) => ChangeFullScreenMenuImage();
+            ChangeFullScreenMenuImage();
             InitializeUIForNewTournament();
             this.KeyDown += new KeyEventHandler(TimerView_KeyDown);
         }

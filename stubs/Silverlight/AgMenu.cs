@@ -117,7 +117,10 @@ namespace DevExpress.AgMenu
             }
             if (IsCheckable) { IsChecked = !IsChecked; }
             Click?.Invoke(this, EventArgs.Empty);
-            Menu?.RaiseItemClick(this);
+            AgMenuBase menu = Menu;
+            menu?.RaiseItemClick(this);
+            if (menu is AgPopupMenu popup) { popup.Close(); }
+            else { menu?.CloseSubMenus(); }
         }
 
         internal void CloseAll()

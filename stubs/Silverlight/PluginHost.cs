@@ -133,7 +133,7 @@ namespace SilverlightPlugin
                 case "select": Guard(() => Select(words.ElementAtOrDefault(1), rest(2))); break;
                 case "edit": Guard(() => Edit(words.ElementAtOrDefault(1), int.Parse(words[2], CultureInfo.InvariantCulture), words[3], rest(4))); break;
                 case "key": Guard(() => Key(words.ElementAtOrDefault(1), words.ElementAtOrDefault(2))); break;
-                case "rightclick": Guard(() => { if (Find(words.ElementAtOrDefault(1)) is UIElement e) { e.RaiseMouseRightButtonDown(new MouseButtonEventArgs { OriginalSource = e }); } }); break;
+                case "rightclick": Guard(() => RightClick(words.ElementAtOrDefault(1))); break;
                 case "answer": answers.Enqueue(string.Equals(words.ElementAtOrDefault(1), "ok", StringComparison.OrdinalIgnoreCase)); break;
                 case "wait": Wait(double.Parse(words[1], CultureInfo.InvariantCulture)); break;
                 case "show": Show(); break;
@@ -247,6 +247,12 @@ namespace SilverlightPlugin
             SetEditorValue(editor, value);
             grid.RaiseCellEditEnded(column, gridRow);
             ReportErrors(property, editor);
+        }
+
+        public void RightClick(string name)
+        {
+            UIElement element = name == "page" ? CurrentPage : Find(name) as UIElement;
+            element?.RaiseMouseRightButtonDown(new MouseButtonEventArgs { OriginalSource = element });
         }
 
         public void Key(string name, string key)

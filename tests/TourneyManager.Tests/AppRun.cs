@@ -48,6 +48,9 @@ namespace TourneyManager.Tests
 
         public string Show() => Do("show");
 
+        /// <summary>Everything printed since the start.</summary>
+        public string Output => output.ToString();
+
         public T Find<T>(string name) where T : class => (T)Host.Find(name);
 
         public void Skip(double seconds) => Host.Skip(TimeSpan.FromSeconds(seconds));
