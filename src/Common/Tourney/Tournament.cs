@@ -293,6 +293,7 @@ namespace TourneyManager.Common.Tourney
             {
                 if (tournamentInfo != value)
                 {
+                    Validator.ValidateProperty(value, new ValidationContext(this, null, null) { MemberName = "TournamentName" });
                     tournamentInfo = value;
                     OnPropertyChanged("TournamentName", value);
                 }
