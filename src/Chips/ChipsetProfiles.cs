@@ -36,10 +36,11 @@ namespace TourneyManager.Chips
             });
 
             // Not a set: picking it shows a message. Saved sets are inserted before it, so it
-            // stays last.
+            // stays last. It ships with the app, so it offers no delete.
             Profiles.Add(new Chipset()
             {
-                ProfileName = "More..."
+                ProfileName = "More...",
+                IsShipped = true
             });
 
             new XMLUtils().LoadChipsetsFromStorage(this);

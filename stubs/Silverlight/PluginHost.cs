@@ -148,6 +148,14 @@ namespace SilverlightPlugin
         {
             object element = item == null ? Find(name) : FindInEntry(name, item);
             if (element == null) { return; }
+            for (var shown = element as FrameworkElement; shown != null; shown = shown.InheritanceParent as FrameworkElement)
+            {
+                if (shown.Visibility == Visibility.Collapsed)
+                {
+                    Write(name + " is not shown");
+                    return;
+                }
+            }
             switch (element)
             {
                 case ButtonBase button:

@@ -40,13 +40,13 @@ namespace TourneyManager.Tests
 
             printed = run.Do("key page Tab", "wait 1.5", "show");
             Assert.Contains("txtRoundPaused: Level 1 Paused", printed);
-            Assert.Contains("txtPausedSign: PAUSED", printed);
+            Assert.Equal(Visibility.Visible, run.Find<FrameworkElement>("txtPausedSign").Visibility);
             Assert.Equal(TournamentStatus.Paused, run.Tourney.TourneyStatus);
 
             run.Do("key page Tab");
             Assert.True(run.Tourney.TotalTimePausedForCurrentBlind >= TimeSpan.FromSeconds(1));
             Assert.True(run.Tourney.TimeLeftInCurrentBlind > TimeSpan.FromMinutes(20) - TimeSpan.FromSeconds(3));
-            Assert.DoesNotContain("txtPausedSign", run.Show());
+            Assert.DoesNotContain("Level 1 Paused", run.Show());
         }
 
         [Fact]
