@@ -111,8 +111,8 @@ namespace DevExpress.AgMenu
         {
             if (HasSubMenu)
             {
-                IsSubMenuOpen = true;
-                SubMenuOpened?.Invoke(this, EventArgs.Empty);
+                IsSubMenuOpen = false;
+                Open();
                 return;
             }
             if (IsCheckable) { IsChecked = !IsChecked; }
@@ -121,6 +121,15 @@ namespace DevExpress.AgMenu
             menu?.RaiseItemClick(this);
             if (menu is AgPopupMenu popup) { popup.Close(); }
             else { menu?.CloseSubMenus(); }
+        }
+
+        /// <summary>Opens this submenu (and the ones it sits in).</summary>
+        private void Open()
+        {
+            if (IsSubMenuOpen) { return; }
+            ParentItem?.Open();
+            IsSubMenuOpen = true;
+            SubMenuOpened?.Invoke(this, EventArgs.Empty);
         }
 
         internal void CloseAll()
