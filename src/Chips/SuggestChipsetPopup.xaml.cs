@@ -72,7 +72,6 @@ namespace TourneyManager.Chips
         private ChipSuggestion CreateSuggestion(decimal stackValue)
         {
             ChipSuggestion suggestion = new ChipSuggestion();
-            suggestion.SuggestionName = stackValue.ToString() + " per player";
 
             foreach (Chip chip in this.selectedChipset.Chips)
             {
@@ -88,6 +87,9 @@ namespace TourneyManager.Chips
                 Chip chip = ascending[chipIndex];
                 chip.NumberPerPlayer = Convert.ToInt32(Math.Floor(Convert.ToDouble((stackValue * percents[chipIndex] / 100) / chip.ChipValue)));
             }
+
+            // Named by what the chips are worth, which flooring can leave below the stack value.
+            suggestion.SuggestionName = Common.Utils.ConvertToCurrencyWithDecimalsIfExist(suggestion.Chips.Sum(c => c.TotalValuePerPlayer)) + " per player";
 
             return suggestion;
         }
