@@ -181,6 +181,8 @@ namespace System.Windows.Controls
     [ContentProperty("Text")]
     public class TextBlock : FrameworkElement
     {
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(TextBlock), null);
+
         private string text = string.Empty;
 
         public string Text { get => text; set => Set(ref text, value ?? string.Empty); }
@@ -445,6 +447,8 @@ namespace System.Windows.Controls.Primitives
 
     public class ToggleButton : ButtonBase
     {
+        public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(bool?), typeof(ToggleButton), null);
+
         private bool? isChecked = false;
 
         public bool? IsChecked

@@ -246,7 +246,7 @@ namespace SilverlightPlugin
                 var binding = new Binding(bound.Binding.Path.Path) { Mode = BindingMode.TwoWay, Converter = bound.Binding.Converter, ConverterParameter = bound.Binding.ConverterParameter, ValidatesOnExceptions = true };
                 editor = column is DataGridCheckBoxColumn ? (FrameworkElement)new CheckBox() : new TextBox();
                 editor.inheritanceParent = gridRow;
-                editor.SetBinding(editor is CheckBox ? DependencyProperty.Register("IsChecked", typeof(bool?), typeof(ToggleButton), null) : TextBox.TextProperty, binding);
+                editor.SetBinding(editor is CheckBox ? ToggleButton.IsCheckedProperty : TextBox.TextProperty, binding);
             }
             else
             {
@@ -280,7 +280,6 @@ namespace SilverlightPlugin
                     break;
                 case ToggleButton toggle:
                     toggle.IsChecked = bool.Parse(value);
-                    toggle.bindings.FirstOrDefault(b => b.TargetProperty == "IsChecked")?.UpdateSource();
                     break;
                 case Selector selector:
                     selector.SelectedItem = selector.ShownItems.FirstOrDefault(i => TextOf(selector.BuildContainer(i)) == value);
@@ -442,7 +441,7 @@ namespace SilverlightPlugin
                     lines.Add(label(box) + "[" + box.Text + "]" + (errors.Length > 0 ? " (error: " + errors + ")" : string.Empty));
                     return;
                 case ToggleButton toggle:
-                    lines.Add((toggle.IsChecked == true ? "[x] " : "[ ] ") + (toggle.Content as string ?? toggle.Name));
+                    lines.Add(((toggle.IsChecked == true ? "[x] " : "[ ] ") + (toggle.Content as string ?? toggle.Name)).TrimEnd());
                     return;
                 case HyperlinkButton link:
                     string state = VisualStateManager.GetState(link) == "ActiveLink" ? " *" : string.Empty;
@@ -523,7 +522,7 @@ namespace SilverlightPlugin
             {
                 var text = new TextBlock();
                 text.inheritanceParent = row;
-                text.SetBinding(DependencyProperty.Register("Text", typeof(string), typeof(TextBlock), null), bound.Binding);
+                text.SetBinding(TextBlock.TextProperty, bound.Binding);
                 return column is DataGridCheckBoxColumn ? (text.Text == bool.TrueString ? "[x]" : "[ ]") : text.Text;
             }
             if (column is DataGridTemplateColumn template && template.CellTemplate != null)
