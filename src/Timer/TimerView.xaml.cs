@@ -331,6 +331,7 @@ namespace TourneyManager.Timer
             this.MouseRightButtonDown += new MouseButtonEventHandler(MainPage_MouseRightButtonDown);
             Application.Current.Host.Content.FullScreenChanged += (s, e) => ChangeFullScreenMenuImage();
             ChangeFullScreenMenuImage();
+            menuCheckAppUpdates.IsChecked = Settings.Read<bool>("CheckForUpdatesOnStart", true);
             InitializeUIForNewTournament();
             this.KeyDown += new KeyEventHandler(TimerView_KeyDown);
         }

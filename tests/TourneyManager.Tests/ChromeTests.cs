@@ -114,6 +114,8 @@ namespace TourneyManager.Tests
             Assert.True(item.IsChecked);
             run.Do("click menuCheckAppUpdates");
             Assert.False(Settings.Read("CheckForUpdatesOnStart", true));
+            run.Do("click linkTimer");
+            Assert.False(run.Find<AgMenuItem>("menuCheckAppUpdates").IsChecked);
 
             Assert.False(IsOpen<UpgradePopup>(AppRun.StartOutOfBrowser(updateAvailable: false)));
             Assert.Equal(Visibility.Collapsed, AppRun.Start("startView=/PayoutView").Find<AgMenuItem>("menuCheckAppUpdates").Visibility);
