@@ -24,8 +24,6 @@ namespace System.Windows
 namespace System.Windows.Data
 {
     public enum BindingMode { OneWay, OneTime, TwoWay }
-    public enum UpdateSourceTrigger { Default, Explicit }
-    public enum RelativeSourceMode { TemplatedParent, Self }
 
     public interface IValueConverter
     {
@@ -33,12 +31,7 @@ namespace System.Windows.Data
         object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture);
     }
 
-    public class BindingBase
-    {
-        public object FallbackValue { get; set; }
-        public object TargetNullValue { get; set; }
-        public string StringFormat { get; set; }
-    }
+    public class BindingBase { }
 
     public class Binding : BindingBase
     {
@@ -49,11 +42,8 @@ namespace System.Windows.Data
         public BindingMode Mode { get; set; } = BindingMode.OneWay;
         public IValueConverter Converter { get; set; }
         public object ConverterParameter { get; set; }
-        public CultureInfo ConverterCulture { get; set; }
         public bool ValidatesOnExceptions { get; set; }
-        public bool ValidatesOnDataErrors { get; set; }
         public bool NotifyOnValidationError { get; set; }
-        public UpdateSourceTrigger UpdateSourceTrigger { get; set; }
         public object Source { get; set; }
     }
 
@@ -128,7 +118,7 @@ namespace System.Windows.Data
                 if (ParentBinding.Converter != null)
                 {
                     if (value == null && Root == null) { return; }
-                    converted = ParentBinding.Converter.Convert(value, info.PropertyType, ParentBinding.ConverterParameter, ParentBinding.ConverterCulture ?? CultureInfo.CurrentCulture);
+                    converted = ParentBinding.Converter.Convert(value, info.PropertyType, ParentBinding.ConverterParameter, CultureInfo.CurrentCulture);
                 }
                 converted = CoerceToTarget(converted, info.PropertyType);
             }
@@ -153,7 +143,6 @@ namespace System.Windows.Data
         {
             if (updatingTarget || ParentBinding.Mode != BindingMode.TwoWay) { return; }
             if (target is TextBox && TargetProperty == "Text") { return; }
-            if (ParentBinding.UpdateSourceTrigger == UpdateSourceTrigger.Explicit) { return; }
             UpdateSource();
         }
 
@@ -180,7 +169,7 @@ namespace System.Windows.Data
             {
                 if (ParentBinding.Converter != null)
                 {
-                    value = ParentBinding.Converter.ConvertBack(value, sourceInfo.PropertyType, ParentBinding.ConverterParameter, ParentBinding.ConverterCulture ?? CultureInfo.CurrentCulture);
+                    value = ParentBinding.Converter.ConvertBack(value, sourceInfo.PropertyType, ParentBinding.ConverterParameter, CultureInfo.CurrentCulture);
                 }
                 value = CoerceToSource(value, sourceInfo.PropertyType);
                 sourceInfo.SetValue(owner, value);

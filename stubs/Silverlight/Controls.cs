@@ -17,7 +17,6 @@ namespace System.Windows.Controls
 {
     public enum Orientation { Vertical, Horizontal }
     public enum ScrollBarVisibility { Disabled, Auto, Hidden, Visible }
-    public enum SelectionMode { Single, Multiple, Extended }
 
     public class Control : FrameworkElement
     {
@@ -26,17 +25,6 @@ namespace System.Windows.Controls
         public bool IsEnabled { get => isEnabled; set => Set(ref isEnabled, value); }
         public Brush Foreground { get; set; }
         public Brush Background { get; set; }
-        public Brush BorderBrush { get; set; }
-        public Thickness BorderThickness { get; set; }
-        public Thickness Padding { get; set; }
-        public double FontSize { get; set; } = 11;
-        public FontWeight FontWeight { get; set; }
-        public FontFamily FontFamily { get; set; }
-        public FontStyle FontStyle { get; set; }
-        public bool IsTabStop { get; set; } = true;
-        public int TabIndex { get; set; }
-        public HorizontalAlignment HorizontalContentAlignment { get; set; }
-        public VerticalAlignment VerticalContentAlignment { get; set; }
 
         public bool Focus() => true;
     }
@@ -65,8 +53,6 @@ namespace System.Windows.Controls
             get { if (content is DependencyObject element) { yield return element; } }
         }
     }
-
-    public class ContentPresenter : ContentControl { }
 
     [ContentProperty("Content")]
     public class UserControl : Control
@@ -117,18 +103,15 @@ namespace System.Windows.Controls
     {
         private static readonly DependencyProperty RowProperty = DependencyProperty.RegisterAttached("Row", typeof(int), typeof(Grid), null);
         private static readonly DependencyProperty ColumnProperty = DependencyProperty.RegisterAttached("Column", typeof(int), typeof(Grid), null);
-        private static readonly DependencyProperty RowSpanProperty = DependencyProperty.RegisterAttached("RowSpan", typeof(int), typeof(Grid), null);
         private static readonly DependencyProperty ColumnSpanProperty = DependencyProperty.RegisterAttached("ColumnSpan", typeof(int), typeof(Grid), null);
 
         public Collection<RowDefinition> RowDefinitions { get; } = new Collection<RowDefinition>();
         public Collection<ColumnDefinition> ColumnDefinitions { get; } = new Collection<ColumnDefinition>();
-        public bool ShowGridLines { get; set; }
 
         public static void SetRow(DependencyObject element, int value) => element.SetValue(RowProperty, value);
         public static int GetRow(DependencyObject element) => (int)(element.GetValue(RowProperty) ?? 0);
         public static void SetColumn(DependencyObject element, int value) => element.SetValue(ColumnProperty, value);
         public static int GetColumn(DependencyObject element) => (int)(element.GetValue(ColumnProperty) ?? 0);
-        public static void SetRowSpan(DependencyObject element, int value) => element.SetValue(RowSpanProperty, value);
         public static void SetColumnSpan(DependencyObject element, int value) => element.SetValue(ColumnSpanProperty, value);
     }
 
@@ -141,41 +124,11 @@ namespace System.Windows.Controls
     {
         private static readonly DependencyProperty LeftProperty = DependencyProperty.RegisterAttached("Left", typeof(double), typeof(Canvas), null);
         private static readonly DependencyProperty TopProperty = DependencyProperty.RegisterAttached("Top", typeof(double), typeof(Canvas), null);
-        private static readonly DependencyProperty ZIndexProperty = DependencyProperty.RegisterAttached("ZIndex", typeof(int), typeof(Canvas), null);
 
         public static void SetLeft(DependencyObject element, double value) => element.SetValue(LeftProperty, value);
         public static double GetLeft(DependencyObject element) => (double)(element.GetValue(LeftProperty) ?? 0d);
         public static void SetTop(DependencyObject element, double value) => element.SetValue(TopProperty, value);
         public static double GetTop(DependencyObject element) => (double)(element.GetValue(TopProperty) ?? 0d);
-        public static void SetZIndex(DependencyObject element, int value) => element.SetValue(ZIndexProperty, value);
-    }
-
-    [ContentProperty("Child")]
-    public class Border : FrameworkElement
-    {
-        private UIElement child;
-
-        public UIElement Child
-        {
-            get => child;
-            set
-            {
-                (child as FrameworkElement)?.SetParent(null);
-                child = value;
-                (child as FrameworkElement)?.SetParent(this);
-            }
-        }
-
-        public Brush Background { get; set; }
-        public Brush BorderBrush { get; set; }
-        public Thickness BorderThickness { get; set; }
-        public CornerRadius CornerRadius { get; set; }
-        public Thickness Padding { get; set; }
-
-        internal override IEnumerable<DependencyObject> ChildrenOf
-        {
-            get { if (child != null) { yield return child; } }
-        }
     }
 
     [ContentProperty("Text")]
@@ -189,15 +142,8 @@ namespace System.Windows.Controls
         public Brush Foreground { get; set; }
         public double FontSize { get; set; } = 11;
         public FontWeight FontWeight { get; set; }
-        public FontFamily FontFamily { get; set; }
-        public FontStyle FontStyle { get; set; }
         public TextWrapping TextWrapping { get; set; }
-        public TextAlignment TextAlignment { get; set; }
-        public Thickness Padding { get; set; }
     }
-
-    public delegate void TextChangedEventHandler(object sender, TextChangedEventArgs e);
-    public class TextChangedEventArgs : RoutedEventArgs { }
 
     public class TextBox : Control
     {
@@ -209,20 +155,11 @@ namespace System.Windows.Controls
         public string Text
         {
             get => text;
-            set
-            {
-                if (Set(ref text, value ?? string.Empty)) { TextChanged?.Invoke(this, new TextChangedEventArgs { OriginalSource = this }); }
-            }
+            set => Set(ref text, value ?? string.Empty);
         }
 
         public bool IsReadOnly { get; set; }
         public TextWrapping TextWrapping { get; set; }
-        public TextAlignment TextAlignment { get; set; }
-        public int MaxLength { get; set; }
-        public bool AcceptsReturn { get; set; }
-        public event TextChangedEventHandler TextChanged;
-
-        public void SelectAll() { }
     }
 
     public class ToolTip : ContentControl { }
@@ -259,17 +196,9 @@ namespace System.Windows.Controls
 
     public class CheckBox : ToggleButton { }
 
-    public class RadioButton : ToggleButton
-    {
-        public string GroupName { get; set; }
-    }
-
-    public enum Stretch { None, Fill, Uniform, UniformToFill }
-
     public class Image : FrameworkElement
     {
         public ImageSource Source { get; set; }
-        public Stretch Stretch { get; set; }
     }
 
     public class ItemCollection : ElementCollection<object>
@@ -286,7 +215,6 @@ namespace System.Windows.Controls
 
         public ItemCollection Items { get; }
         public DataTemplate ItemTemplate { get; set; }
-        public string DisplayMemberPath { get; set; }
 
         public IEnumerable ItemsSource
         {
@@ -319,8 +247,7 @@ namespace System.Windows.Controls
             else
             {
                 object shown = item;
-                if (!string.IsNullOrEmpty(DisplayMemberPath) && item != null) { shown = item.GetType().GetProperty(DisplayMemberPath)?.GetValue(item); }
-                content = new TextBlock { Text = shown?.ToString() };
+                    content = new TextBlock { Text = shown?.ToString() };
             }
             content.inheritanceParent = this;
             content.DataContext = item;
@@ -329,6 +256,14 @@ namespace System.Windows.Controls
 
         internal override IEnumerable<DependencyObject> ChildrenOf => Items.OfType<DependencyObject>();
     }
+
+    public class ListBox : Selector { }
+
+    public class ComboBox : Selector { }
+
+    public class ProgressBar : RangeBase { }
+
+    public class Slider : RangeBase { }
 
     public class SelectionChangedEventArgs : RoutedEventArgs
     {
@@ -339,43 +274,10 @@ namespace System.Windows.Controls
 
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 
-    public class ListBox : Selector
-    {
-        public SelectionMode SelectionMode { get; set; }
-    }
-
-    public class ListBoxItem : ContentControl { }
-
-    public class ComboBox : Selector
-    {
-        public bool IsDropDownOpen { get; set; }
-    }
-
-    public class ComboBoxItem : ContentControl { }
-
-    public class TabControl : Selector { }
-
-    public class TabItem : ContentControl
-    {
-        public object Header { get; set; }
-    }
-
-    public class ProgressBar : RangeBase
-    {
-        public bool IsIndeterminate { get; set; }
-    }
-
-    public class Slider : RangeBase
-    {
-        public Orientation Orientation { get; set; } = Orientation.Horizontal;
-        public double SmallChange { get; set; }
-        public double LargeChange { get; set; }
-    }
 
     public class ScrollViewer : ContentControl
     {
         public ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
-        public ScrollBarVisibility HorizontalScrollBarVisibility { get; set; }
     }
 
     public class WebBrowser : FrameworkElement
@@ -391,11 +293,7 @@ namespace System.Windows.Controls
     public class MediaElement : FrameworkElement
     {
         public Uri Source { get; set; }
-        public bool AutoPlay { get; set; } = true;
-        public double Volume { get; set; } = 0.5;
-        public bool IsMuted { get; set; }
         public int PlayCount { get; private set; }
-        public event RoutedEventHandler MediaEnded;
 
         public void Play()
         {
@@ -404,7 +302,6 @@ namespace System.Windows.Controls
         }
 
         public void Stop() { }
-        public void Pause() { }
     }
 }
 
@@ -416,7 +313,6 @@ namespace System.Windows.Controls.Primitives
 
         public event RoutedEventHandler Click;
         public object CommandParameter { get; set; }
-        public ClickMode ClickMode { get; set; }
 
         /// <summary>Its IsEnabled follows the command's CanExecute, as Silverlight 4 does.</summary>
         public ICommand Command
@@ -443,30 +339,16 @@ namespace System.Windows.Controls.Primitives
         }
     }
 
-    public enum ClickMode { Release, Press, Hover }
-
     public class ToggleButton : ButtonBase
     {
-        public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(bool?), typeof(ToggleButton), null);
-
         private bool? isChecked = false;
 
         public bool? IsChecked
         {
             get => isChecked;
-            set
-            {
-                if (Set(ref isChecked, value))
-                {
-                    if (value == true) { Checked?.Invoke(this, new RoutedEventArgs { OriginalSource = this }); }
-                    else { Unchecked?.Invoke(this, new RoutedEventArgs { OriginalSource = this }); }
-                }
-            }
+            set => Set(ref isChecked, value);
         }
 
-        public bool IsThreeState { get; set; }
-        public event RoutedEventHandler Checked;
-        public event RoutedEventHandler Unchecked;
 
         internal override void OnClick()
         {
@@ -551,11 +433,7 @@ namespace System.Windows.Shapes
         public double StrokeThickness { get; set; }
     }
 
-    public class Rectangle : Shape
-    {
-        public double RadiusX { get; set; }
-        public double RadiusY { get; set; }
-    }
+    public class Rectangle : Shape { }
 
     public class Ellipse : Shape { }
 }

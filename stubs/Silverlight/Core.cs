@@ -111,17 +111,10 @@ namespace System.Windows
 
     public delegate void RoutedPropertyChangedEventHandler<T>(object sender, RoutedPropertyChangedEventArgs<T> e);
 
-    public class ExceptionRoutedEventArgs : RoutedEventArgs
-    {
-        public Exception ErrorException { get; internal set; }
-    }
-
     public enum Visibility { Visible, Collapsed }
     public enum HorizontalAlignment { Left, Center, Right, Stretch }
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
     public enum TextWrapping { NoWrap, Wrap }
-    public enum TextAlignment { Center, Left, Right, Justify }
-    public enum FontStyle { Normal, Italic }
     public enum InstallState { NotInstalled, Installing, Installed, Failed }
     public enum MessageBoxButton { OK, OKCancel }
     public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
@@ -135,13 +128,6 @@ namespace System.Windows
         public override string ToString() => X.ToString(CultureInfo.InvariantCulture) + "," + Y.ToString(CultureInfo.InvariantCulture);
     }
 
-    public struct Size
-    {
-        public Size(double width, double height) { Width = width; Height = height; }
-        public double Width { get; set; }
-        public double Height { get; set; }
-    }
-
     public struct Thickness
     {
         public Thickness(double uniform) : this(uniform, uniform, uniform, uniform) { }
@@ -150,15 +136,6 @@ namespace System.Windows
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-    }
-
-    public struct CornerRadius
-    {
-        public CornerRadius(double uniform) { TopLeft = TopRight = BottomRight = BottomLeft = uniform; }
-        public double TopLeft { get; set; }
-        public double TopRight { get; set; }
-        public double BottomRight { get; set; }
-        public double BottomLeft { get; set; }
     }
 
     public struct GridLength
@@ -198,14 +175,8 @@ namespace System.Windows
 
         public Visibility Visibility { get => visibility; set => Set(ref visibility, value); }
         public double Opacity { get => opacity; set => Set(ref opacity, value); }
-        public bool IsHitTestVisible { get; set; } = true;
-        public Transform RenderTransform { get; set; }
-        public Point RenderTransformOrigin { get; set; }
-        public Effects.Effect Effect { get; set; }
 
         public event MouseButtonEventHandler MouseRightButtonDown;
-        public event MouseButtonEventHandler MouseLeftButtonDown;
-        public event MouseButtonEventHandler MouseLeftButtonUp;
         public event KeyEventHandler KeyDown;
         public event RoutedEventHandler GotFocus;
         public event RoutedEventHandler LostFocus;
@@ -220,14 +191,6 @@ namespace System.Windows
             for (UIElement element = this; element != null && !e.Handled; element = element.RouteParent)
             {
                 element.MouseRightButtonDown?.Invoke(element, e);
-            }
-        }
-
-        internal void RaiseMouseLeftButtonDown(MouseButtonEventArgs e)
-        {
-            for (UIElement element = this; element != null && !e.Handled; element = element.RouteParent)
-            {
-                element.MouseLeftButtonDown?.Invoke(element, e);
             }
         }
 
@@ -254,18 +217,12 @@ namespace System.Windows
         internal DependencyObject inheritanceParent;
 
         public string Name { get; set; }
-        public object Tag { get; set; }
         public double Width { get => width; set => Set(ref width, value); }
         public double Height { get => height; set => Set(ref height, value); }
-        public double MinWidth { get; set; }
-        public double MinHeight { get; set; }
-        public double MaxWidth { get; set; } = double.PositiveInfinity;
         public double MaxHeight { get; set; } = double.PositiveInfinity;
         public Thickness Margin { get; set; }
         public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
         public VerticalAlignment VerticalAlignment { get; set; } = VerticalAlignment.Stretch;
-        public Style Style { get; set; }
-        public System.Windows.Input.Cursor Cursor { get; set; }
 
         /// <summary>The Width set, else 0; the root visual has the plug-in's size.</summary>
         public double ActualWidth
@@ -296,9 +253,7 @@ namespace System.Windows
         public DependencyObject Parent => parent;
 
         public event RoutedEventHandler Loaded;
-        public event RoutedEventHandler Unloaded;
         public event EventHandler LayoutUpdated;
-        public event SizeChangedEventHandler SizeChanged;
 
         public object DataContext
         {
@@ -408,14 +363,6 @@ namespace System.Windows
         }
     }
 
-    public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
-    public class SizeChangedEventArgs : RoutedEventArgs { }
-
-    public class Style
-    {
-        public Type TargetType { get; set; }
-    }
-
     public class ResourceDictionary : DependencyObject, System.Collections.IEnumerable
     {
         private readonly Dictionary<object, object> items = new Dictionary<object, object>();
@@ -510,13 +457,7 @@ namespace System.Windows
         }
 
         public static string GetText() => text;
-        public static bool ContainsText() => text.Length > 0;
     }
-}
-
-namespace System.Windows.Effects
-{
-    public class Effect : DependencyObject { }
 }
 
 namespace System.Windows.Input
@@ -533,7 +474,6 @@ namespace System.Windows.Input
     public class KeyEventArgs : RoutedEventArgs
     {
         public Key Key { get; internal set; }
-        public int PlatformKeyCode { get; internal set; }
         public bool Handled { get; set; }
     }
 
@@ -550,12 +490,4 @@ namespace System.Windows.Input
     }
 
     public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
-
-    public sealed class Cursor { }
-
-    public static class Cursors
-    {
-        public static Cursor Hand { get; } = new Cursor();
-        public static Cursor Arrow { get; } = new Cursor();
-    }
 }

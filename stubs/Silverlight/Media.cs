@@ -58,30 +58,11 @@ namespace System.Windows.Media
 
     public class ImageSource : DependencyObject { }
 
-    public class FontFamily
-    {
-        public FontFamily(string familyName) { Source = familyName; }
-        public string Source { get; }
-    }
-
     public class GeneralTransform : DependencyObject
     {
         public Point Transform(Point point) => point;
     }
 
-    public class Transform : GeneralTransform { }
-
-    public class TranslateTransform : Transform
-    {
-        public double X { get; set; }
-        public double Y { get; set; }
-    }
-
-    public class ScaleTransform : Transform
-    {
-        public double ScaleX { get; set; } = 1;
-        public double ScaleY { get; set; } = 1;
-    }
 
     /// <summary>Walks the element tree (which here is also the logical tree).</summary>
     public static class VisualTreeHelper
@@ -89,8 +70,6 @@ namespace System.Windows.Media
         public static int GetChildrenCount(DependencyObject reference) => (reference as FrameworkElement)?.ChildrenOf.Count() ?? 0;
 
         public static DependencyObject GetChild(DependencyObject reference, int childIndex) => ((FrameworkElement)reference).ChildrenOf.ElementAt(childIndex);
-
-        public static DependencyObject GetParent(DependencyObject reference) => (reference as FrameworkElement)?.InheritanceParent;
     }
 }
 
@@ -110,13 +89,7 @@ namespace System.Windows.Media.Imaging
 
 namespace System.Windows.Media.Effects
 {
-    public class DropShadowEffect : System.Windows.Effects.Effect
-    {
-        public double BlurRadius { get; set; }
-        public double ShadowDepth { get; set; }
-        public Color Color { get; set; }
-        public double Opacity { get; set; }
-    }
+    public class Effect : DependencyObject { }
 }
 
 namespace System.Windows.Media.Animation
@@ -139,12 +112,6 @@ namespace System.Windows.Media.Animation
         public double? From { get; set; }
         public double? To { get; set; }
         public double? By { get; set; }
-    }
-
-    public class ColorAnimation : Timeline
-    {
-        public Color? From { get; set; }
-        public Color? To { get; set; }
     }
 
     [ContentProperty("Children")]
@@ -188,9 +155,6 @@ namespace System.Windows.Media.Animation
             if (pending != null) { Deployment.Current.Dispatcher.Cancel(pending); }
             pending = null;
         }
-
-        public void Pause() { }
-        public void Resume() { }
 
         private void Finish()
         {

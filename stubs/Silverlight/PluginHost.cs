@@ -244,9 +244,9 @@ namespace SilverlightPlugin
             if (column is DataGridBoundColumn bound)
             {
                 var binding = new Binding(bound.Binding.Path.Path) { Mode = BindingMode.TwoWay, Converter = bound.Binding.Converter, ConverterParameter = bound.Binding.ConverterParameter, ValidatesOnExceptions = true };
-                editor = column is DataGridCheckBoxColumn ? (FrameworkElement)new CheckBox() : new TextBox();
+                editor = new TextBox();
                 editor.inheritanceParent = gridRow;
-                editor.SetBinding(editor is CheckBox ? ToggleButton.IsCheckedProperty : TextBox.TextProperty, binding);
+                editor.SetBinding(TextBox.TextProperty, binding);
             }
             else
             {
@@ -480,9 +480,6 @@ namespace SilverlightPlugin
                         else if (selected || !(items is ComboBox)) { lines.Add(text); }
                     }
                     return;
-                case TabControl tabs:
-                    if (tabs.SelectedItem is TabItem tab) { Collect(tab, lines, stopAtFrame, labels); }
-                    return;
             }
             if (node is FrameworkElement element)
             {
@@ -523,7 +520,7 @@ namespace SilverlightPlugin
                 var text = new TextBlock();
                 text.inheritanceParent = row;
                 text.SetBinding(TextBlock.TextProperty, bound.Binding);
-                return column is DataGridCheckBoxColumn ? (text.Text == bool.TrueString ? "[x]" : "[ ]") : text.Text;
+                return text.Text;
             }
             if (column is DataGridTemplateColumn template && template.CellTemplate != null)
             {

@@ -20,7 +20,6 @@ using System.Xml.Linq;
 namespace System.Windows.Navigation
 {
     public enum NavigationCacheMode { Disabled, Required, Enabled }
-    public enum NavigationMode { New, Back, Forward, Refresh }
 
     public class NavigationEventArgs : EventArgs
     {
@@ -40,20 +39,6 @@ namespace System.Windows.Navigation
     }
 
     public delegate void NavigationFailedEventHandler(object sender, NavigationFailedEventArgs e);
-
-    public class NavigatingCancelEventArgs : CancelEventArgs
-    {
-        internal NavigatingCancelEventArgs(Uri uri) { Uri = uri; }
-        public Uri Uri { get; }
-    }
-
-    public class NavigationService
-    {
-        private readonly Controls.Frame frame;
-        internal NavigationService(Controls.Frame frame) { this.frame = frame; }
-        public Uri Source => frame.Source;
-        public bool Navigate(Uri source) => frame.Navigate(source);
-    }
 
     public abstract class UriMapperBase : DependencyObject
     {
@@ -96,11 +81,9 @@ namespace System.Windows.Controls
     {
         public string Title { get; set; }
         public NavigationCacheMode NavigationCacheMode { get; set; }
-        public NavigationService NavigationService { get; internal set; }
 
         protected virtual void OnNavigatedTo(NavigationEventArgs e) { }
         protected virtual void OnNavigatedFrom(NavigationEventArgs e) { }
-        protected virtual void OnNavigatingFrom(NavigatingCancelEventArgs e) { }
 
         internal void RaiseNavigatedTo(NavigationEventArgs e) => OnNavigatedTo(e);
         internal void RaiseNavigatedFrom(NavigationEventArgs e) => OnNavigatedFrom(e);
@@ -119,8 +102,6 @@ namespace System.Windows.Controls
         public Frame() { }
 
         public UriMapperBase UriMapper { get; set; }
-        public Uri CurrentSource { get; private set; }
-        public int CacheSize { get; set; } = 10;
         public event NavigatedEventHandler Navigated;
         public event NavigationFailedEventHandler NavigationFailed;
 
@@ -153,9 +134,7 @@ namespace System.Windows.Controls
                 return;
             }
             (Content as Page)?.RaiseNavigatedFrom(new NavigationEventArgs(page, uri));
-            page.NavigationService = new NavigationService(this);
             Content = page;
-            CurrentSource = uri;
             source = uri;
             var e = new NavigationEventArgs(page, uri);
             page.RaiseNavigatedTo(e);
@@ -187,9 +166,6 @@ namespace System.Windows.Controls
         private bool? dialogResult;
 
         public object Title { get; set; }
-        public bool HasCloseButton { get; set; } = true;
-        public Brush OverlayBrush { get; set; }
-        public double OverlayOpacity { get; set; }
         public event EventHandler<CancelEventArgs> Closing;
         public event EventHandler Closed;
 
@@ -220,17 +196,12 @@ namespace System.Windows.Controls
     }
 
     public enum DataGridEditAction { Cancel, Commit }
-    public enum DataGridHeadersVisibility { None, Column, Row, All }
-    public enum DataGridSelectionMode { Single, Extended }
 
     public class DataGridColumn : DependencyObject
     {
         public object Header { get; set; }
         public bool IsReadOnly { get; set; }
         public Visibility Visibility { get; set; }
-        public string SortMemberPath { get; set; }
-        public double Width { get; set; }
-        public bool CanUserSort { get; set; } = true;
     }
 
     public class DataGridBoundColumn : DataGridColumn
@@ -239,8 +210,6 @@ namespace System.Windows.Controls
     }
 
     public class DataGridTextColumn : DataGridBoundColumn { }
-
-    public class DataGridCheckBoxColumn : DataGridBoundColumn { }
 
     public class DataGridTemplateColumn : DataGridColumn
     {
@@ -287,11 +256,6 @@ namespace System.Windows.Controls
         public ObservableCollection<DataGridColumn> Columns { get; } = new ObservableCollection<DataGridColumn>();
         public bool AutoGenerateColumns { get; set; } = true;
         public bool IsReadOnly { get; set; }
-        public DataGridHeadersVisibility HeadersVisibility { get; set; }
-        public DataGridSelectionMode SelectionMode { get; set; }
-        public Brush RowBackground { get; set; }
-        public Brush AlternatingRowBackground { get; set; }
-        public bool CanUserSortColumns { get; set; }
         public event EventHandler<DataGridBeginningEditEventArgs> BeginningEdit;
         public event EventHandler<DataGridCellEditEndedEventArgs> CellEditEnded;
         public event EventHandler<DataGridRowEventArgs> LoadingRow;
@@ -363,9 +327,6 @@ namespace System.Windows.Controls
     public class NumericUpDown : RangeBase
     {
         public NumericUpDown() { Maximum = 100; }
-        public int DecimalPlaces { get; set; }
-        public double Increment { get; set; } = 1;
-        public bool IsEditable { get; set; } = true;
     }
 
     public class MenuItem : HeaderedItemsControl
@@ -385,8 +346,6 @@ namespace System.Windows.Controls
     {
         public object Header { get; set; }
     }
-
-    public class Separator : Control { }
 
     public class ContextMenu : ItemsControl
     {
@@ -434,7 +393,6 @@ namespace System.Windows.Data
         }
 
         public SortDescriptionCollection SortDescriptions { get; } = new SortDescriptionCollection();
-        public IEnumerable SourceCollection => source;
         public int Count => source.Cast<object>().Count();
         public event NotifyCollectionChangedEventHandler CollectionChanged;
         public event PropertyChangedEventHandler PropertyChanged;

@@ -14,17 +14,13 @@ namespace Microsoft.WebAnalytics
         public string Name { get; set; }
         public string ActionValue { get; set; }
         public string ObjectType { get; set; }
-        public string ObjectName { get; set; }
-        public string Category { get; set; }
     }
 
     public class WebAnalyticsService : IApplicationService
     {
-        public bool IsStarted { get; private set; }
+        public void StartService(ApplicationServiceContext context) { }
 
-        public void StartService(ApplicationServiceContext context) => IsStarted = true;
-
-        public void StopService() => IsStarted = false;
+        public void StopService() { }
     }
 
     /// <summary>Exports the "Log" action the app imports.</summary>
