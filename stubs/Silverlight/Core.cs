@@ -296,17 +296,8 @@ namespace System.Windows
                 {
                     child.RefreshBindingsDown();
                 }
-                else
-                {
-                    child.RefreshChildBindings();
-                }
             }
             RefreshOwnedObjects();
-        }
-
-        private void RefreshChildBindings()
-        {
-            foreach (BindingExpression b in bindings.Where(b => b.TargetProperty != "DataContext").ToList()) { b.Refresh(); }
         }
 
         /// <summary>Objects an element owns outside its children (menu icons, context menus).</summary>

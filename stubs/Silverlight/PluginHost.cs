@@ -49,7 +49,7 @@ namespace SilverlightPlugin
 
             Application application = createApplication();
             application.IsRunningOutOfBrowser = outOfBrowser;
-            if (outOfBrowser) { typeof(Application).GetField("installState", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(application, InstallState.Installed); }
+            if (outOfBrowser) { application.InstallState = InstallState.Installed; }
             application.UpdateAvailable = updateAvailable;
             var host = new PluginHost(application);
             Guard(() => application.RaiseStartup(initParams ?? new Dictionary<string, string>()));

@@ -7,11 +7,7 @@ namespace TourneyManager.Tests
 {
     public class BlindsEditorTests
     {
-        private static AppRun OpenEditor()
-        {
-            AppRun run = AppRun.Start("startView=/PayoutView");
-            return run;
-        }
+        private static AppRun OpenEditor() => AppRun.Start("startView=/PayoutView");
 
         private static Blindset Blinds(AppRun run) => run.Tourney.BlindSet;
 

@@ -73,7 +73,7 @@ namespace TourneyManager.Tests
             {
                 var row = (FrameworkElement)list.ItemTemplate.LoadContent();
                 row.DataContext = blind;
-                var text = System.Linq.Enumerable.OfType<TextBlock>(((Panel)row).Children).First();
+                var text = ((Panel)row).Children.OfType<TextBlock>().First();
                 return ((SolidColorBrush)text.Foreground).Color;
             }
             var blinds = run.Tourney.BlindSet.Blinds;

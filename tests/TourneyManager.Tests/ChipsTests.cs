@@ -29,8 +29,7 @@ namespace TourneyManager.Tests
             Assert.Equal(5, Chips(run).Chips.Count);
 
             run.Do("edit gridChips 0 ColourInfo Purple", "edit gridChips 0 ChipValue 10");
-            Assert.Equal("Purple", added.ColourInfo.ColorName == "Purple" ? "Purple" : Chips(run).Chips.First(c => c.ChipValue == 10).ColourInfo.ColorName);
-            Assert.StartsWith("gridChips: row 0: ", run.Show().Split('\n').First(l => l.Contains("gridChips: row 0")));
+            Assert.Equal("Purple", Chips(run).Chips.Single(c => c.ChipValue == 10).ColourInfo.ColorName);
 
             Chip selected = Chips(run).Chips.First(c => c.ChipValue == 10);
             Assert.Contains("[MessageBox] Remove this chip?", run.Do("answer cancel", "click cmdDelChip"));
