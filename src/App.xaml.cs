@@ -70,7 +70,6 @@ namespace TourneyManager
             {
                 Application.Current.CheckAndDownloadUpdateCompleted += Application_CheckAndDownloadUpdateCompleted;
                 Application.Current.CheckAndDownloadUpdateAsync();
-                Utils.TrackAppAction(TrackingCategories.PTMSetup, TrackingActions.UpgradedToNewVersion);
             }
         }
 
@@ -82,6 +81,7 @@ namespace TourneyManager
             // after a restart.
             if (e.UpdateAvailable)
             {
+                Utils.TrackAppAction(TrackingCategories.PTMSetup, TrackingActions.UpgradedToNewVersion);
                 UpgradePopup upgradePopup = new UpgradePopup();
                 upgradePopup.Show();
             }

@@ -242,10 +242,10 @@ namespace TourneyManager
         
         private void ContentFrame_NavigationFailed(object sender, NavigationFailedEventArgs e)
         {
-            // Marking it handled keeps the Frame from rethrowing; the inner exception is shown
-            // rather than the navigation wrapper.
+            // Marking it handled keeps the Frame from rethrowing; the inner exception, where there
+            // is one, is shown rather than the navigation wrapper.
             e.Handled = true;
-            ChildWindow errorWin = new ErrorWindow(e.Exception.InnerException);
+            ChildWindow errorWin = new ErrorWindow(e.Exception.InnerException ?? e.Exception);
             errorWin.Show();
         }
 

@@ -107,6 +107,7 @@ namespace TourneyManager.Chips
                     OnPropertyChanged("TotalValuePerPlayer");
                     OnPropertyChanged("TotalValueInPlay");
                     OnPropertyChanged("TotalValueInChipset");
+                    OnPropertyChanged("TotalValueRemaining");
                 }
             }
         }

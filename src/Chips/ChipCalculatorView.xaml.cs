@@ -137,6 +137,14 @@ namespace TourneyManager.Chips
         {
         }
 
+        protected override void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            // The page is built anew on each visit, so the one left lets go of the app and its host.
+            Application.Current.Host.Content.Resized -= new EventHandler(Content_Resized);
+            Application.Current.Host.Content.FullScreenChanged -= new EventHandler(Content_FullScreenChanged);
+            App.GetApp.Exit -= new EventHandler(GetApp_Exit);
+        }
+
         /// <summary>
         /// While a cell is being edited, Delete and Insert act on the cell text, not on whole rows.
         /// </summary>
@@ -600,9 +608,8 @@ namespace TourneyManager.Chips
         /// </summary>
         public void SuggestBlinds(decimal desiredBuyInPerPlayer)
         {
-            // The three shares are indexed by chip position, so the chipset is expected to hold no
-            // more than three chips. With fewer, the shares don't reach 100 and the balance step
-            // makes up the rest.
+            // The three shares go to the three lowest chips; higher chips, and chips with no value
+            // yet, get no share. When the shares don't reach 100 the balance step makes up the rest.
             int[] percents = { 60, 30, 10 };
 
             PagedCollectionView pc = new PagedCollectionView(tournament.ChipSet.Chips);
@@ -613,9 +620,10 @@ namespace TourneyManager.Chips
 
             foreach (Chip chip in pc)
             {
+                if (chip.ChipValue == 0) { continue; }
                 // Floor never overshoots a chip's share, so the total starts at or below the
                 // buy-in unless the chip values are fractional.
-                chip.NumberPerPlayer = Convert.ToInt32(Math.Floor(Convert.ToDouble((desiredBuyInPerPlayer * percents[chipIndex] / 100) / chip.ChipValue)));
+                chip.NumberPerPlayer = Convert.ToInt32(Math.Floor(Convert.ToDouble((desiredBuyInPerPlayer * (chipIndex < percents.Length ? percents[chipIndex] : 0) / 100) / chip.ChipValue)));
                 chipIndex = chipIndex + 1;
             }
 
@@ -633,8 +641,7 @@ namespace TourneyManager.Chips
         /// <summary>
         /// Greedy correction from the highest value down. A negative amount adds chips and a
         /// positive one removes them. The return value is whatever no chip value could cover, e.g.
-        /// 3 left over when the smallest chip is 5. A chip value of zero makes the decimal division
-        /// throw.
+        /// 3 left over when the smallest chip is 5. Chips with no value yet are passed over.
         /// </summary>
         private decimal BalanceAmountDifference(decimal amount)
         {
@@ -647,7 +654,7 @@ namespace TourneyManager.Chips
             foreach (Chip chip in pc)
             {
                 // Skips chips worth more than the remaining difference.
-                if (Math.Abs(amount) / chip.ChipValue >= 1)
+                if (chip.ChipValue != 0 && Math.Abs(amount) / chip.ChipValue >= 1)
                 {
                     factor = Convert.ToInt32(Math.Floor(Convert.ToDouble(Math.Abs(amount) / chip.ChipValue)));
 
@@ -693,7 +700,7 @@ namespace TourneyManager.Chips
 
             if (IsolatedStorageFile.IsEnabled)
             {
-                IsolatedStorageFile fileStore = IsolatedStorageFile.GetUserStoreForApplication();
+                using (IsolatedStorageFile fileStore = IsolatedStorageFile.GetUserStoreForApplication())
 
                 if (fileStore.DirectoryExists(storageFolder))
                 {

@@ -348,8 +348,8 @@ namespace TourneyManager.Chips
                 // name come out as entities.
                 xmlWriter.WriteString("Chips per Player");
                 xmlWriter.WriteEndElement();
-                xmlWriter.WriteStartElement("td");
                 xmlWriter.WriteEndElement();
+                xmlWriter.WriteStartElement("td");
                 xmlWriter.WriteEndElement();
                 xmlWriter.WriteStartElement("td");
                 xmlWriter.WriteStartElement("strong");

@@ -75,7 +75,7 @@ namespace TourneyManager.Chips
             Chipset c = null;
             if (IsolatedStorageFile.IsEnabled)
             {
-                IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
+                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
                 if (store.DirectoryExists(storageFolderChipsets))
                 {
                     if (store.FileExists(Path.Combine(storageFolderChipsets, fileName)))
@@ -94,6 +94,8 @@ namespace TourneyManager.Chips
                             }
                             catch
                             {
+                                // Closed first, as an open file cannot be deleted.
+                                oFileStream.Dispose();
                                 DeleteChipsetFromStorage(fileName);
                             }
                         }
@@ -162,9 +164,10 @@ namespace TourneyManager.Chips
                                 copyOfselectedChipset.IsLoaded = true;
                                 if (overwriteFile)
                                 {
-                                    // Shipped profiles with the same name are kept.
-                                    Chipset cToRemove = tournament.Chipsetprofiles.Profiles.Where(c => c.ProfileName == fileName).First();
-                                    if (!cToRemove.IsShipped)
+                                    // Shipped profiles with the same name are kept. A file that is
+                                    // not listed (saved by another instance of the app) has none.
+                                    Chipset cToRemove = tournament.Chipsetprofiles.Profiles.Where(c => c.ProfileName == fileName).FirstOrDefault();
+                                    if (cToRemove != null && !cToRemove.IsShipped)
                                     {
                                         tournament.Chipsetprofiles.Profiles.Remove(cToRemove);
                                     }

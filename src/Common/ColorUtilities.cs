@@ -378,6 +378,8 @@ namespace TourneyManager.Common
         }
         
 
+        private static readonly Random rnd = new Random();
+
         /// <summary>
         /// Returns one of the held entries itself, not a copy, so changes made by the caller show
         /// up in AvailableColors. Entries with repeated codes are separate items, so those colours
@@ -385,9 +387,7 @@ namespace TourneyManager.Common
         /// </summary>
         public MyColor GetRandomColour()
         {
-            // A new Random is seeded from the system clock on each call. Calls made within the
-            // same clock tick get the same seed and so return the same colour.
-            Random rnd = new Random();
+            // One Random serves every call, so calls in quick succession still vary.
             // The upper bound of Next is exclusive, so the index runs from 0 to Count-1. With an
             // empty list, Next returns 0 and the indexer then throws ArgumentOutOfRangeException.
             return AvailableColors[rnd.Next(0, AvailableColors.Count)];

@@ -225,8 +225,8 @@ namespace TourneyManager.Common
         public static void ResizeScreen(bool? resizeToFullScreen)
         {
             // In the browser, Silverlight only accepts switching to fullscreen from a
-            // user-initiated event such as a click.
-            if (!Application.Current.Host.Content.IsFullScreen)
+            // user-initiated event such as a click. Without a requested state the mode toggles.
+            if (resizeToFullScreen ?? !Application.Current.Host.Content.IsFullScreen)
                 Application.Current.Host.Content.IsFullScreen = true;
             else
                 Application.Current.Host.Content.IsFullScreen = false;

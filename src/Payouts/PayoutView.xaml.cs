@@ -50,6 +50,13 @@ namespace TourneyManager.Payouts
         {
         }
 
+        protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)
+        {
+            // The page is built anew on each visit, so the one left lets go of the app-wide host.
+            Application.Current.Host.Content.Resized -= new System.EventHandler(Content_Resized);
+            Application.Current.Host.Content.FullScreenChanged -= new System.EventHandler(Content_FullScreenChanged);
+        }
+
         private void gridLevels_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             if (e.Key == System.Windows.Input.Key.Delete && !this.cellEditing)
@@ -97,6 +104,11 @@ namespace TourneyManager.Payouts
             {
                 e.Row.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.LightGray);
                 e.Row.Background.Opacity = 0.4;
+            }
+            else
+            {
+                // A recycled row may still carry a break's grey; null gives the grid's own colour.
+                e.Row.Background = null;
             }
         }
         

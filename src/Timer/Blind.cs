@@ -77,8 +77,9 @@ namespace TourneyManager.Timer
         public decimal SmallBlind { get { return this.smallBlind; } 
             // Any change to the small blind resets the big blind to double it, for example 25
             // gives 50. A different big blind must be set after the small blind. Re-entering the
-            // same small blind leaves the big blind as it is.
-            set { if (this.smallBlind != value) { this.smallBlind = value; this.bigBlind = smallBlind * 2; 
+            // same small blind leaves the big blind as it is, and so does restoring a saved blind,
+            // whose BigBlind the serializer sets first (members are read in alphabetical order).
+            set { if (this.smallBlind != value) { this.smallBlind = value; if (!this.isDeserializing) { this.bigBlind = smallBlind * 2; } 
                     // The big blind field is written directly rather than through its property, so
                     // its change is announced here.
                     this.OnPropertyChanged("SmallBlind"); this.OnPropertyChanged("BigBlind"); } } }
@@ -145,6 +146,15 @@ namespace TourneyManager.Timer
             this.MinutesPerBlind = minutesPerBlind;
         }
 
+        /// <summary>
+        /// Marks the time the serializer restores the data members.
+        /// </summary>
+        [OnDeserializing]
+        public void OnDeserializing(StreamingContext context) { this.isDeserializing = true; }
+
+        [OnDeserialized]
+        public void OnDeserialized(StreamingContext context) { this.isDeserializing = false; }
+
         #endregion
         #region Private Variables
 
@@ -180,6 +190,10 @@ namespace TourneyManager.Timer
         /// Holds the parent of this blind.
         /// </summary>
         private Blindset parentblindset;
+        /// <summary>
+        /// True while the serializer restores this blind.
+        /// </summary>
+        private bool isDeserializing;
 
         #endregion
     }

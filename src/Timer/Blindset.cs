@@ -409,6 +409,9 @@ namespace TourneyManager.Timer
             // The new blind goes after the given index. An index of -1 puts it first, which is
             // what AddNewBlind passes on an empty list.
             this.Blinds.Insert(index + 1, newBlind);
+            // Inserting at or before the current blind shifts the index on by one, so the same
+            // blind stays current. A list that was empty had no current blind to keep.
+            if (index + 1 <= this.CurrentBlindIndex && this.Blinds.Count > 1) { this.CurrentBlindIndex += 1; }
             this.UpdateTotalBlindTimeFromThisBlindAndNotify(newBlind);
             BlindCountChangedUpdateUI();
         }

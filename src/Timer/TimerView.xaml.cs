@@ -360,6 +360,11 @@ namespace TourneyManager.Timer
         }
         private void BindBlindsetEventHandlers()
         {
+            // This runs on every TournamentInitialized, mostly for a blind set already hooked, so
+            // each handler is unhooked first and runs once.
+            this.tournament.BlindSet.BlindEnded -= new EventHandler(Tournament_BlindEnded);
+            this.tournament.BlindSet.IsLastBlindOfBlindset -= new EventHandler(TournamentBlindset_IsLastBlind);
+            this.tournament.BlindSet.BlindsHaveChangedNextOrPrevious -= new EventHandler(TournamentBlindset_BlindsHaveChangedNextOrPrevious);
             this.tournament.BlindSet.BlindEnded += new EventHandler(Tournament_BlindEnded);
             this.tournament.BlindSet.IsLastBlindOfBlindset += new EventHandler(TournamentBlindset_IsLastBlind);
             this.tournament.BlindSet.BlindsHaveChangedNextOrPrevious += new EventHandler(TournamentBlindset_BlindsHaveChangedNextOrPrevious);

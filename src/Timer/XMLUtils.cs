@@ -86,7 +86,7 @@ namespace TourneyManager.Timer
             Blindset s = null;
             if (IsolatedStorageFile.IsEnabled)
             {
-                IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
+                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
                 if (store.DirectoryExists(storageFolderBlindsets))
                 {
                     if (store.FileExists(Path.Combine(storageFolderBlindsets, fileName)))
@@ -108,6 +108,8 @@ namespace TourneyManager.Timer
                             }
                             catch
                             {
+                                // Closed first, as an open file cannot be deleted.
+                                oFileStream.Dispose();
                                 DeleteBlindsetFromStorage(fileName);
                             }
                         }
@@ -182,10 +184,11 @@ namespace TourneyManager.Timer
                                 if (overwriteFile)
                                 {
                                     // Remove the old one if not .IsShipped (we don't want to remove shipped ones)
-                                    Blindset sToRemove = tournament.Blindsetprofiles.Profiles.Where(c => c.ProfileName == fileName).First();
+                                    Blindset sToRemove = tournament.Blindsetprofiles.Profiles.Where(c => c.ProfileName == fileName).FirstOrDefault();
                                     // Shipped profiles with the same name are kept, so the list
-                                    // can then hold two entries with one name.
-                                    if (!sToRemove.IsShipped)
+                                    // can then hold two entries with one name. A file that is not
+                                    // listed (saved by another instance of the app) has none.
+                                    if (sToRemove != null && !sToRemove.IsShipped)
                                     {
                                         tournament.Blindsetprofiles.Profiles.Remove(sToRemove);
                                     }

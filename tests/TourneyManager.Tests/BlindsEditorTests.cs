@@ -21,8 +21,10 @@ namespace TourneyManager.Tests
         [Fact]
         public void LevelsAndBreaksAreAddedEditedAndRemoved()
         {
-            AppRun run = OpenEditor();
+            AppRun run = AppRun.Start("startView=/TimerView");
+            run.Do("click cmdNotNow", "click cmdNextBlind", "click linkBlinds");
             int count = Blinds(run).Blinds.Count;
+            Blind current = Blinds(run).CurrentBlind;
 
             run.Do("click cmdAdd");
             Blind last = Blinds(run).Blinds.Last();
@@ -31,6 +33,7 @@ namespace TourneyManager.Tests
             Assert.Equal((50m, 100m, false), (Blinds(run).Blinds[1].SmallBlind, Blinds(run).Blinds[1].BigBlind, Blinds(run).Blinds[1].IsBreak));
             Assert.Equal((0m, 0m, true), (Blinds(run).Blinds[2].SmallBlind, Blinds(run).Blinds[2].BigBlind, Blinds(run).Blinds[2].IsBreak));
             Assert.Equal(count + 3, Blinds(run).Blinds.Count);
+            Assert.Equal((current, 4), (Blinds(run).CurrentBlind, Blinds(run).LevelNumber));
 
             run.Do("edit gridLevels 3 SmallBlind 60", "edit gridLevels 3 IsAddonLevel true", "type txtMinutesPerBlind 12");
             Assert.Equal((60m, 120m, true), (Blinds(run).Blinds[3].SmallBlind, Blinds(run).Blinds[3].BigBlind, Blinds(run).Blinds[3].IsAddonLevel));
@@ -67,6 +70,10 @@ namespace TourneyManager.Tests
             Assert.Equal(15, SavedLevels());
             run.Do("click sumMenuItemSave", "type txtFileName My Blinds", "click cmdAccept");
             Assert.Equal(16, SavedLevels());
+
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication()) { store.CopyFile("Blindsets/My Blinds.xml", "Blindsets/Other.xml"); }
+            Assert.Contains("[MessageBox] Blinds already exists", run.Do("click sumMenuItemSave", "type txtFileName Other", "click cmdAccept"));
+            Assert.Contains("Other", Names(run));
         }
 
         [Fact]
@@ -82,12 +89,12 @@ namespace TourneyManager.Tests
             Assert.Equal(15, Blinds(run).Blinds[0].MinutesPerBlind);
             Assert.Equal(1, Blinds(run).LevelNumber);
 
-            run.Do("edit gridLevels 0 SmallBlind 30", "click sumMenuItemSave", "type txtFileName Club", "click cmdAccept");
+            run.Do("edit gridLevels 0 SmallBlind 30", "edit gridLevels 0 BigBlind 70", "click sumMenuItemSave", "type txtFileName Club", "click cmdAccept");
             AppRun again = AppRun.Restart("startView=/PayoutView");
             Assert.Contains("Club", Names(again));
             again.Do("select menuLoadBlindset Club");
             Assert.Equal("Club", Blinds(again).ProfileName);
-            Assert.Equal((30m, 15), (Blinds(again).Blinds[0].SmallBlind, Blinds(again).Blinds[0].MinutesPerBlind));
+            Assert.Equal((30m, 70m, 15), (Blinds(again).Blinds[0].SmallBlind, Blinds(again).Blinds[0].BigBlind, Blinds(again).Blinds[0].MinutesPerBlind));
 
             Assert.Contains("Go to the PTM forums", again.Do("select menuLoadBlindset More...") + again.Tourney.TourneyMessage);
         }

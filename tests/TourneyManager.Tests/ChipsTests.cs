@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Windows;
@@ -28,7 +29,10 @@ namespace TourneyManager.Tests
             run.Do("key gridChips Insert");
             Assert.Equal(5, Chips(run).Chips.Count);
 
+            var raised = new List<string>();
+            foreach (Chip chip in Chips(run).Chips) { chip.PropertyChanged += (sender, e) => raised.Add(e.PropertyName); }
             run.Do("edit gridChips 0 ColourInfo Purple", "edit gridChips 0 ChipValue 10");
+            Assert.Contains("TotalValueRemaining", raised);
             Assert.Equal("Purple", Chips(run).Chips.Single(c => c.ChipValue == 10).ColourInfo.ColorName);
 
             Chip selected = Chips(run).Chips.First(c => c.ChipValue == 10);
@@ -106,6 +110,10 @@ namespace TourneyManager.Tests
             run.Do("click cmdSuggestChipset", "select listSuggestions 2", "click cmdOk");
             Assert.Equal(new[] { 120, 15, 1 }, Counts(run));
             Assert.Empty(run.Host.Windows);
+
+            run.Do("click cmdAddChip");
+            Assert.DoesNotContain("[Eval]", run.Do("type txtBuyIn 1510", "edit gridChips 0 ChipValue 1000", "type txtBuyIn 2000"));
+            Assert.Equal(new[] { 48, 8, 0, 0 }, Counts(run));
         }
     }
 }

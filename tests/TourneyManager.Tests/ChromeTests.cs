@@ -35,6 +35,22 @@ namespace TourneyManager.Tests
         }
 
         [Fact]
+        public void APageLeftNoLongerFollowsTheScreenAndAResizeKeepsTheAskedMode()
+        {
+            AppRun run = AppRun.Start("startView=/PayoutView");
+            var blindsItem = run.Find<AgMenuItem>("menuFullScreen");
+            run.Do("click linkChips");
+            var chipsItem = run.Find<AgMenuItem>("menuFullScreen");
+
+            run.Do("click linkSetup", "rightclick ContentFrame", "click menuMainFullScreen");
+            Assert.True(FullScreen(run));
+            Assert.Equal(("Resize to Fullscreen", "Resize to Fullscreen"), (blindsItem.Header, chipsItem.Header));
+
+            UIHelper.ResizeScreen(true);
+            Assert.True(FullScreen(run));
+        }
+
+        [Fact]
         public void TheTimerPageOffersFullscreenWhenWindowed()
         {
             AppRun run = AppRun.Start("startView=/TimerView");

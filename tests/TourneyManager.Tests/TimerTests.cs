@@ -130,6 +130,10 @@ namespace TourneyManager.Tests
             Assert.Equal(1, run.Tourney.BlindSet.LevelNumber);
             Assert.Contains("txtRoundPaused: Waiting to Start...", run.Show());
             Assert.Equal(Visibility.Visible, run.Find<Button>("cmdStartTimer").Visibility);
+
+            run.Do("click cmdStartTimer");
+            LeaveInLevel(run, 1);
+            Assert.Single(run.Do("wait 1.3").Split('\n'), line => line == "[Sound] sounds/NextLevel.mp3");
         }
 
         [Fact]

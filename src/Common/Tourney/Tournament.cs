@@ -879,6 +879,7 @@ namespace TourneyManager.Common.Tourney
             BlindSet.SetToFirstLevel();
             // Subscribes to the blind that is current after SetToFirstLevel, so its changes
             // refresh bindings to Self.
+            BlindSet.CurrentBlind.PropertyChanged -= Tournament_CurrentBlindPropertyChanged;
             BlindSet.CurrentBlind.PropertyChanged += Tournament_CurrentBlindPropertyChanged;
 
             ResetTourneyTimer();
