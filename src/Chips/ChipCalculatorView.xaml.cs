@@ -701,7 +701,6 @@ namespace TourneyManager.Chips
             if (IsolatedStorageFile.IsEnabled)
             {
                 using (IsolatedStorageFile fileStore = IsolatedStorageFile.GetUserStoreForApplication())
-
                 if (fileStore.DirectoryExists(storageFolder))
                 {
                     if (fileStore.FileExists(Path.Combine(storageFolder, "myFile.xml")))
