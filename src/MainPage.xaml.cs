@@ -185,8 +185,8 @@ namespace TourneyManager
                         // Checked again because the user may install during the two minute wait.
                         if (Application.Current.InstallState != InstallState.Installed && Application.Current.IsRunningOutOfBrowser == false)
                         {
-                            var surveyPopup = new InstallPopup();                            
-                            surveyPopup.Show();
+                            var installPopup = new InstallPopup();                            
+                            installPopup.Show();
                             
                         }
                         // Written whether or not the popup appeared, so the prompt is offered at

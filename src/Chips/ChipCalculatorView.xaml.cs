@@ -429,8 +429,8 @@ namespace TourneyManager.Chips
         {
             if (Application.Current.InstallState != InstallState.Installed)
             {
-                bool retvalHandlePossibleFolders = Application.Current.Install();
-                if (retvalHandlePossibleFolders)
+                bool installSuccessful = Application.Current.Install();
+                if (installSuccessful)
                 {
                     this.menuInstall.Visibility = Visibility.Collapsed;
                 }

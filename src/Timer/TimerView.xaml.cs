@@ -117,8 +117,8 @@ namespace TourneyManager.Timer
             // The fullscreen prompt is offered only when the app is not already fullscreen.
             if (!Application.Current.Host.Content.IsFullScreen)
             {
-                FullScreenPopup ShowfullScreenPopup= new FullScreenPopup();
-                ShowfullScreenPopup.Show();
+                FullScreenPopup fullScreenPopup = new FullScreenPopup();
+                fullScreenPopup.Show();
             }
         }
 
@@ -159,19 +159,19 @@ namespace TourneyManager.Timer
                 // Counts chips already written, so the ", " separator goes only before the second
                 // and later entries. Chips with zero per player are skipped. E.g. 10 and 4 per
                 // player gives "(10 x <colour>, 4 x <colour>)".
-                int startingTimerCount = 0;
+                int chipsListed = 0;
                 foreach (TourneyManager.Chips.Chip chip in tournament.ChipSet.Chips)
                 {
                     if (chip.NumberPerPlayer > 0)
                     {
-                        if (startingTimerCount > 0)
+                        if (chipsListed > 0)
                         {
                             message.Append(", ");
                         }
                         message.Append(chip.NumberPerPlayer);
                         message.Append(" x ");
                         message.Append(chip.ColourInfo.ColorName);
-                        startingTimerCount++;
+                        chipsListed++;
                     }
                 }
                 message.Append(")");
@@ -260,7 +260,7 @@ namespace TourneyManager.Timer
         #endregion
         #region Event Handlers
 
-        private void MainPage_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        private void TimerView_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             // Marking right-clicks handled stops the default Silverlight context menu from
             // appearing over the page.
@@ -328,7 +328,7 @@ namespace TourneyManager.Timer
         {
             // Right-click and key handlers are attached once per page. The UI reset in between can
             // also run again later on each TournamentInitialized.
-            this.MouseRightButtonDown += new MouseButtonEventHandler(MainPage_MouseRightButtonDown);
+            this.MouseRightButtonDown += new MouseButtonEventHandler(TimerView_MouseRightButtonDown);
             Application.Current.Host.Content.FullScreenChanged += (s, e) => ChangeFullScreenMenuImage();
             ChangeFullScreenMenuImage();
             menuCheckAppUpdates.IsChecked = Settings.Read<bool>("CheckForUpdatesOnStart", true);

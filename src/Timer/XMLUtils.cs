@@ -153,9 +153,9 @@ namespace TourneyManager.Timer
                 {
                     using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
                     {
-                        // Despite the name, cancel true means go on with the save. It turns false
-                        // only when the user declines to overwrite an existing file.
-                        bool cancel = true;
+                        // True means go on with the save. It turns false only when the user
+                        // declines to overwrite an existing file.
+                        bool saveFile = true;
                         bool overwriteFile = false;
                         if (!store.DirectoryExists(storageFolderBlindsets)) { store.CreateDirectory(storageFolderBlindsets); }
                         string fileNameXml = fileName + ".xml";
@@ -164,11 +164,11 @@ namespace TourneyManager.Timer
                             overwriteFile = true;
                             if (UIHelper.MessageBoxAsk("Overwrite it with these blinds?", "Blinds already exists") != MessageBoxResult.OK)
                             {
-                                cancel = false;
+                                saveFile = false;
                             }
                         }
 
-                        if (cancel)
+                        if (saveFile)
                         {
                             if (!store.DirectoryExists(storageFolderBlindsets)) { store.CreateDirectory(storageFolderBlindsets); }
 

@@ -34,7 +34,7 @@ namespace TourneyManager.Common.Tourney
         DateTime? timeStarted = null;        
         DateTime? blindTimeStarted = null;
         DateTime? timePaused = null;
-        string tournamentInfo;
+        string tournamentName;
 
         // events
         public event EventHandler TimerStarted;
@@ -288,13 +288,13 @@ namespace TourneyManager.Common.Tourney
         [Required(ErrorMessage="Enter a name for this poker tourney (e.g. 'My Poker Tourney')")]
         public string TournamentName
         {
-            get { return tournamentInfo; }
+            get { return tournamentName; }
             set
             {
-                if (tournamentInfo != value)
+                if (tournamentName != value)
                 {
                     Validator.ValidateProperty(value, new ValidationContext(this, null, null) { MemberName = "TournamentName" });
-                    tournamentInfo = value;
+                    tournamentName = value;
                     OnPropertyChanged("TournamentName", value);
                 }
             }

@@ -12,18 +12,18 @@ namespace TourneyManager.Timer.Converter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // isCollapsed being true returns Visible. With parameter "False" the element shows
-            // once any player is out, and "True" reverses this.
+            // With parameter "False" the element shows once any player is out, and "True" reverses
+            // this.
             Tournament t = (Tournament)value;
-            bool isCollapsed = (t.NumberOfPlayersStillInTourney < t.NumberOfPlayers);
+            bool isVisible = (t.NumberOfPlayersStillInTourney < t.NumberOfPlayers);
             // The parameter must be a string parseable as a bool, or Boolean.Parse throws.
-            bool b = Boolean.Parse((string)parameter);
-            if (b)
+            bool invert = Boolean.Parse((string)parameter);
+            if (invert)
             {
-                isCollapsed = !isCollapsed;
+                isVisible = !isVisible;
             }
 
-            if (isCollapsed)
+            if (isVisible)
             {
                 return Visibility.Visible;
             }
