@@ -36,7 +36,7 @@ namespace TourneyManager
         {
             this.CloseBox();
         }
-        private void AgMenuItem_Click_3(object sender, EventArgs e)
+        private void menuCloseBlinds_Click(object sender, EventArgs e)
         {
             this.CloseBox();
         }

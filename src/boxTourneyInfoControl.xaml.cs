@@ -67,7 +67,7 @@ namespace TourneyManager
         /// Index 2 is the "BoxOneConfig" entry that Theme builds. This relies on Theme keeping that
         /// order.
         /// </summary>
-        private void AgMenuItem_Click_1(object sender, System.EventArgs e)
+        private void menuCloseTourneyInfo_Click(object sender, System.EventArgs e)
         {
             //Hook up close button.
             this.tournament.CurrentTheme.BoxConfigurations[2].IsVisible = false;

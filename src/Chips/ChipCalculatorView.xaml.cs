@@ -93,13 +93,13 @@ namespace TourneyManager.Chips
         /// </summary>
         void cmdAccept_Click(object sender, RoutedEventArgs e)
         {
-            BindingExpression be1 = txtFileName.GetBindingExpression(TextBox.TextProperty);
-            be1.UpdateSource();
+            BindingExpression expression = txtFileName.GetBindingExpression(TextBox.TextProperty);
+            expression.UpdateSource();
 
             if (!Validation.GetHasError(txtFileName))
             {
-                XMLUtils x = new XMLUtils();
-                x.SaveChipsetToStore(tournament, copyOfselectedChipset, txtFileName.Text);
+                XMLUtils xmlUtils = new XMLUtils();
+                xmlUtils.SaveChipsetToStore(tournament, copyOfselectedChipset, txtFileName.Text);
                 menuMain.CloseSubMenus();
                 BindUIToDataExceptProfiles();
             }

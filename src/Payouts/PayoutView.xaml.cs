@@ -128,8 +128,8 @@ namespace TourneyManager.Payouts
             // Make sure the entry is valid
             if (!Validation.GetHasError(txtFileName))
             {
-                XMLUtils x = new XMLUtils();
-                x.SaveBlindsetToStore(this.tournament, this.copyOfselectedBlindset, this.txtFileName.Text);
+                XMLUtils xmlUtils = new XMLUtils();
+                xmlUtils.SaveBlindsetToStore(this.tournament, this.copyOfselectedBlindset, this.txtFileName.Text);
                 this.menuMain.CloseSubMenus();
             }
         }

@@ -11,16 +11,16 @@ namespace TourneyManager.Common.Converter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            bool flag = false;
+            bool isVisible = false;
 
             if (value is bool)
             {
-                flag = (bool)value;
+                isVisible = (bool)value;
             }
             else if (value is bool?)
             {
                 bool? nullable = (bool?)value;
-                flag = nullable.GetValueOrDefault();
+                isVisible = nullable.GetValueOrDefault();
             }
 
             //This is a new implementation that allows us to reverse the visibility by passing in a paramerter
@@ -28,10 +28,10 @@ namespace TourneyManager.Common.Converter
             {
                 // A parameter of "true" inverts the result and "false" keeps it. Any other text
                 // makes bool.Parse throw, and a non-string parameter fails the cast.
-                flag = !flag;
+                isVisible = !isVisible;
             }
 
-            if (flag)
+            if (isVisible)
             {
                 return Visibility.Visible;
             }
@@ -45,12 +45,12 @@ namespace TourneyManager.Common.Converter
         {
             // Only Visible maps to true, before any inversion. Collapsed and non-Visibility values
             // give false.
-            bool flag = (value is Visibility) && (((Visibility)value) == Visibility.Visible);
+            bool isVisible = (value is Visibility) && (((Visibility)value) == Visibility.Visible);
             if (parameter != null && bool.Parse(parameter.ToString()))
             {
-                flag = !flag;
+                isVisible = !isVisible;
             }
-            return flag;
+            return isVisible;
         }
 
 
