@@ -67,8 +67,7 @@ namespace TourneyManager
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            var testMessage = string.Empty;
-            testMessage = "Thanks for using IxreBex Tourney Manager - please send us your feedback so we can improve it!";
+            var testMessage = "Thanks for using IxreBex Tourney Manager - please send us your feedback so we can improve it!";
             testMessage += "Thanks for using IxreBex Tourney Manager - please send us your feedback so we can improve it!";
             testMessage += "Thanks for using IxreBex Tourney Manager - please send us your feedback so we can improve it!";
             testMessage += "Thanks for using IxreBex Tourney Manager - please send us your feedback so we can improve it!";

@@ -203,7 +203,7 @@ namespace TourneyManager.Chips
         {
             get
             {
-                return this.chipValue * (decimal)this.TotalChipsRemaining;
+                return this.chipValue * this.TotalChipsRemaining;
             }
         }
 

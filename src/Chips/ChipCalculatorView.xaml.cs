@@ -531,8 +531,6 @@ namespace TourneyManager.Chips
         {
             if (tournament.ChipSet != null)
             {
-                 decimal olddecimal = tournament.TotalTotalValuePerPlayer;
-
                 foreach (Chip chip in tournament.ChipSet.Chips)
                 {
                     chip.NumberPerPlayer = chip.NumberPerPlayer + 1;
@@ -548,8 +546,6 @@ namespace TourneyManager.Chips
         /// </summary>
         void cmdMoreChips_Click(object sender, RoutedEventArgs e)
         {
-            decimal olddecimal = tournament.TotalTotalValuePerPlayer;
-
             Chip chip1 = tournament.ChipSet.Chips[0];
 
             Chip chip2 = tournament.ChipSet.Chips[1];

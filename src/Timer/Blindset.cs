@@ -345,8 +345,7 @@ namespace TourneyManager.Timer
         }
         public TimeSpan GetAllTimeUpUntilThisLevel(Blind currentBlind)
         {
-            TimeSpan timeUp = new TimeSpan();
-            timeUp = new TimeSpan(0, 0, 0);
+            TimeSpan timeUp = new TimeSpan(0, 0, 0);
             // This sums durations up to and including the given blind. For example, three
             // 20-minute blinds give 40 minutes for the second. A blind not found in the list gives
             // the total of all blinds.

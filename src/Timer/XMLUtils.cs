@@ -34,7 +34,7 @@ namespace TourneyManager.Timer
                             // The profile name comes from the file name, not from the stored data,
                             // so renaming a file renames the profile.
                             string profileName = Path.GetFileNameWithoutExtension(fileName);
-                            Blindset s = (Blindset)GetBlindsetFromStorage(profileName, fileName);
+                            Blindset s = GetBlindsetFromStorage(profileName, fileName);
                             if (s != null)
                             {
                                 // Inserting at Count - 1 keeps the existing last entry last, e.g.

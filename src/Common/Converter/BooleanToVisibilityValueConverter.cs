@@ -19,8 +19,7 @@ namespace TourneyManager.Common.Converter
             }
             else if (value is bool?)
             {
-                bool? nullable = (bool?)value;
-                isVisible = nullable.GetValueOrDefault();
+                isVisible = ((bool?)value).GetValueOrDefault();
             }
 
             //This is a new implementation that allows us to reverse the visibility by passing in a paramerter

@@ -154,13 +154,10 @@ namespace TourneyManager.Common.Tourney
         {
             get
             {
-                DateTime? timeStarted;
-                timeStarted = this.TimeStarted;
-                if (timeStarted != null)
+                if (this.TimeStarted != null)
                 {
-                    DateTime x = DateTime.UtcNow;
                     // Both sides are UTC. Before the start this is zero.
-                    return x.Subtract((DateTime)TimeStarted);
+                    return DateTime.UtcNow.Subtract((DateTime)TimeStarted);
                 }
 
                 return new TimeSpan();
@@ -408,7 +405,7 @@ namespace TourneyManager.Common.Tourney
             {
                 // Counts starting stacks only, in int, and needs ChipSet to be set. Chips of 10
                 // and 8 per player with 9 players give (10 + 8) × 9 = 162.
-                return chipset.Chips.Sum(x => (int)x.NumberPerPlayer * (int)this.NumberOfPlayers);
+                return chipset.Chips.Sum(x => x.NumberPerPlayer * this.NumberOfPlayers);
             }
         }
 
@@ -444,7 +441,7 @@ namespace TourneyManager.Common.Tourney
         {
             get
             {
-                return this.chipset.Chips.Sum(x => x.ChipValue * (decimal)x.NumberPerPlayer * (decimal)this.NumberOfPlayers);
+                return this.chipset.Chips.Sum(x => x.ChipValue * x.NumberPerPlayer * this.NumberOfPlayers);
             }
         }
 
@@ -550,7 +547,7 @@ namespace TourneyManager.Common.Tourney
         {
             get
             {
-                return (decimal)BuyIn * (decimal)NumberOfPlayers;
+                return BuyIn * NumberOfPlayers;
             }
         }       
 
@@ -560,7 +557,7 @@ namespace TourneyManager.Common.Tourney
             {
                 // For example, a buy-in of 20 for 9 players, 2 rebuys at 20 and 1 addon at 20 give
                 // 180 + 40 + 20 = 240.
-                return this.TotalBuyIns + (decimal)this.RebuyCount * this.RebuyCost + (decimal)this.AddonCount * this.AddonCost;
+                return this.TotalBuyIns + this.RebuyCount * this.RebuyCost + this.AddonCount * this.AddonCost;
             }
         }
 
