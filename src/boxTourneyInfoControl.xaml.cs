@@ -64,20 +64,19 @@ namespace TourneyManager
         }
 
         /// <summary>
-        /// Index 2 is the "BoxOneConfig" entry that Theme builds. This relies on Theme keeping that
-        /// order.
+        /// BoxNumber.BoxOne is the "BoxOneConfig" entry that Theme builds.
         /// </summary>
         private void menuCloseTourneyInfo_Click(object sender, System.EventArgs e)
         {
             //Hook up close button.
-            this.tournament.CurrentTheme.BoxConfigurations[2].IsVisible = false;
+            this.tournament.CurrentTheme.BoxConfigurations[(int)BoxNumber.BoxOne].IsVisible = false;
         }
 
         private void windowTourneyInfo_Closing(object sender, CancelEventArgs e)
         {
             // Closing the window hides the box through the theme as well, so the menu item and the
             // window close agree.
-            this.tournament.CurrentTheme.BoxConfigurations[2].IsVisible = false;
+            this.tournament.CurrentTheme.BoxConfigurations[(int)BoxNumber.BoxOne].IsVisible = false;
         }
     }
 }

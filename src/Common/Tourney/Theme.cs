@@ -135,11 +135,10 @@ namespace TourneyManager.Common.Tourney
             BoxConfigurations = new ObservableCollection<BoxConfiguration>();
 
             // Each box is inserted at its own BoxConfigurationIndex, which equals the current
-            // count, so list position equals index. Other code addresses boxes by position
-            // (boxTourneyInfoControl uses [2]), so adding or reordering boxes shifts those
-            // lookups.
+            // count, so list position equals index. Other code addresses boxes by their BoxNumber
+            // position, so adding or reordering boxes shifts those lookups.
             BoxConfiguration boxOne = new BoxConfiguration();
-            boxOne.BoxConfigurationIndex = 0;
+            boxOne.BoxConfigurationIndex = (int)BoxNumber.Background;
             boxOne.BoxConfigurationName = "BackgroundConfig";
             boxOne.BackgroundOpacity = 0.5;
             boxOne.BackgroundType = BackgroundType.Image;
@@ -160,7 +159,7 @@ namespace TourneyManager.Common.Tourney
             BoxConfigurations.Insert(boxOne.BoxConfigurationIndex, boxOne);
 
             BoxConfiguration boxTable = new BoxConfiguration();
-            boxTable.BoxConfigurationIndex = 1;
+            boxTable.BoxConfigurationIndex = (int)BoxNumber.Table;
             boxTable.BoxConfigurationName = "TableConfig";
             boxTable.IsVisible = true;
             boxTable.BackgroundOpacity = 0.8;
@@ -172,7 +171,7 @@ namespace TourneyManager.Common.Tourney
             BoxConfigurations.Insert(boxTable.BoxConfigurationIndex, boxTable);
 
             BoxConfiguration boxOneConfig = new BoxConfiguration();
-            boxOneConfig.BoxConfigurationIndex = 2;
+            boxOneConfig.BoxConfigurationIndex = (int)BoxNumber.BoxOne;
             boxOneConfig.BoxConfigurationName = "BoxOneConfig";
             boxOneConfig.IsVisible = true;
             boxOneConfig.BackgroundType = BackgroundType.Color;
@@ -184,7 +183,7 @@ namespace TourneyManager.Common.Tourney
             BoxConfigurations.Insert(boxOneConfig.BoxConfigurationIndex, boxOneConfig);
 
             BoxConfiguration boxTwoConfig = new BoxConfiguration();
-            boxTwoConfig.BoxConfigurationIndex = 3;
+            boxTwoConfig.BoxConfigurationIndex = (int)BoxNumber.BoxTwo;
             boxTwoConfig.BoxConfigurationName = "BoxTwoConfig";
             boxTwoConfig.IsVisible = true;
             boxTwoConfig.BackgroundType = BackgroundType.Color;
@@ -196,7 +195,7 @@ namespace TourneyManager.Common.Tourney
             BoxConfigurations.Insert(boxTwoConfig.BoxConfigurationIndex, boxTwoConfig);
 
             BoxConfiguration blindBoxConfig = new BoxConfiguration();
-            blindBoxConfig.BoxConfigurationIndex = 4;
+            blindBoxConfig.BoxConfigurationIndex = (int)BoxNumber.Blinds;
             blindBoxConfig.BoxConfigurationName = "BlindsConfig";
             blindBoxConfig.IsVisible = true;
             blindBoxConfig.BackgroundType = BackgroundType.Color;
@@ -208,7 +207,7 @@ namespace TourneyManager.Common.Tourney
             BoxConfigurations.Insert(blindBoxConfig.BoxConfigurationIndex, blindBoxConfig);
 
             BoxConfiguration progressBarConfig = new BoxConfiguration();
-            progressBarConfig.BoxConfigurationIndex = 5;
+            progressBarConfig.BoxConfigurationIndex = (int)BoxNumber.ProgressBar;
             progressBarConfig.BoxConfigurationName = "ProgressBarConfig";
             // The progress bar box is the only one that starts hidden.
             progressBarConfig.IsVisible = false;
